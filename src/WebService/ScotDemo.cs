@@ -33,6 +33,9 @@ namespace WebService
 				p.StartInfo.UseShellExecute = true;
 				// With UseShellExecute an http URL opens in the default browser.
 				p.StartInfo.FileName = Url.Text;
+				// Mono on Unix cannot shell execute a URL, so xdg-open opens it there.
+				if (Environment.OSVersion.Platform == PlatformID.Unix)
+					p.StartInfo = new ProcessStartInfo("xdg-open", Url.Text) { UseShellExecute = false };
 				p.Start();
 				Start.Enabled=false;
 				
@@ -53,7 +56,7 @@ namespace WebService
     void Server_CreateDocument(object sender, CreateDocumentEventArgs e)
 		{
 			if (e.ClassName.CompareTo("Hello") == 0)
-				e.Document = new VBService.WebService.Hello();
+				e.Document = new First();
 		}
 		
     void Close_Click(object sender, EventArgs e)

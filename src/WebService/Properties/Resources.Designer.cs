@@ -139,7 +139,7 @@ namespace WebService.Properties {
         }
         
         /// <summary>
-        ///   Looks up the C# source of the host form.
+        ///   Looks up the html page of the hello demo.
         /// </summary>
         internal static string Hello {
             get {

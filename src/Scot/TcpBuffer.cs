@@ -1,7 +1,7 @@
 using System;
 using System.Net.Sockets;
 
-namespace WebService
+namespace Scot
 {
 	// Buffer for asyncron IO
 	internal class TcpBuffer : IDisposable
