@@ -179,8 +179,11 @@ namespace Scot
             string[] lines = text.Substring(0, end).Split(new[] { "\r\n" }, StringSplitOptions.None);
             NameValueCollection headers = new NameValueCollection();
             foreach (string line in lines)
-                if (line.IndexOf(':') > 0)
-                    headers[line.Substring(0, line.IndexOf(':')).Trim()] = line.Substring(line.IndexOf(':') + 1).Trim();
+            {
+                int colon = line.IndexOf(':');
+                if (colon > 0)
+                    headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+            }
             string[] url = lines[0].Split(' ')[1].Split(new[] { '?' }, 2);
             string name = Uri.UnescapeDataString(url[0].TrimStart('/'));
             if (name == "")
@@ -280,10 +283,15 @@ namespace Scot
                     frame.Add((byte) ((long) payload.Length >> 8 * i));
             }
             frame.AddRange(payload);
+            Write(frame.ToArray());
+        }
+
+        void Write(byte[] bytes)
+        {
             try
             {
                 lock (this)
-                    buffer.Stream.Write(frame.ToArray(), 0, frame.Count);
+                    buffer.Stream.Write(bytes, 0, bytes.Length);
             }
             catch (Exception)
             {
@@ -296,14 +304,7 @@ namespace Scot
                 if (!server.Connections.Remove(this))
                     return;
             if (upgraded)
-                try
-                {
-                    lock (this)
-                        buffer.Stream.Write(new byte[] { 0x88, 0 }, 0, 2);
-                }
-                catch (Exception)
-                {
-                }
+                Write(new byte[] { 0x88, 0 });
             buffer.Dispose();
             client.Close();
             if (document != null)
