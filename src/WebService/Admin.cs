@@ -78,6 +78,7 @@ namespace WebService
         catch
         {
         }
+        p.Dispose();
       }
       // Clean up the table
       while (n > i++)

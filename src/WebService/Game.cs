@@ -68,9 +68,7 @@ namespace WebService
             name=(Scot.InputText)Elements["name",typeof(Scot.InputText)];
             score=(Scot.TextArea)Elements["score",typeof(Scot.TextArea)];
             mouse.OnClick += new Scot.JsInputEventHandler(mouse_OnClick);
-            // conno is incremented outside the lock, so guests connecting at the same moment may
-            // get the same number.
-            player=name.Text="Guest"+(conno++);
+            player=name.Text="Guest"+(System.Threading.Interlocked.Increment(ref conno)-1);
             name.OnChange+=new EventHandler(name_OnChange);
 
             // Registering and setting visibility under one lock means a newcomer never misses a
