@@ -4,7 +4,7 @@ namespace WebService
 {
   internal class First : Document
   {
-    private int ss = 0;
+    private int shift = 0;
     private Table tbl;
 
     protected override void OnConnect()
@@ -12,8 +12,7 @@ namespace WebService
       Element Hello = Elements["Hello", typeof (Element)];
       Element Display = Elements["Display", typeof (Element)];
       Hello.Style.FontSize = 90;
-      // The handler reacts to mouse down, whatever its name says.
-      Hello.OnMouseDown += Hello_OnMouseOver;
+      Hello.OnMouseDown += Hello_OnMouseDown;
       Hello.UpdateRemoteEvents();
       Display.Text = "- Display";
       Display.Style.Position = Position.Absolute;
@@ -31,12 +30,12 @@ namespace WebService
       s.Options.Add("efghij");
 
 			// highlevel cs from ajax ccs 
-      InputText T1=CreateElement<InputText>();
-      InputForm T2=GetElementsById<InputForm> ("form1");
-      Collection<Option> T3=GetElementsByTagName<Option> ("option");
-      string T4=((Element) T3[2]).Text;
-      T4=T3.Length.ToString();
-      T2. AppendChild(T1);
+      InputText input=CreateElement<InputText>();
+      InputForm form=GetElementsById<InputForm> ("form1");
+      Collection<Option> options=GetElementsByTagName<Option> ("option");
+      string text=((Element) options[2]).Text;
+      text=options.Length.ToString();
+      form.AppendChild(input);
       // tbl must hold at least 5 rows of 5 cells for the fill below, or the indexing fails.
       tbl =GetElementsById<Table>("grid");
       TableCaption c= tbl.CreateCaption();
@@ -50,15 +49,15 @@ namespace WebService
     }
 
     // change the data
-    private void Hello_OnMouseOver(object sender, JsInputEventArgs e)
+    private void Hello_OnMouseDown(object sender, JsInputEventArgs e)
     {
-      ss++;
+      shift++;
       // Each event shifts the numbers by one more. After 3 events the first cell reads "Row: 3
       // Col: 0".
       for(int i=0;i<5;i++) 
         for(int j=0;j<5;j++) 
           ((Element) tbl.Rows[i].Cells[j]).Text=
-            "Row: "+(i+ss)+" Col: "+j;					
+            "Row: "+(i+shift)+" Col: "+j;					
     }
   }
 } // WebService namespace
