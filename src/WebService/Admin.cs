@@ -46,31 +46,31 @@ namespace WebService
           datagrid.AppendTag("tr");
           r = ((Node) datagrid).LastChild.ChangeType<Row>();
           n += 1;
-          for (int h1 = 0; h1 < 4; h1++) // columns x0..3
+          for (int col = 0; col < 4; col++) // columns x0..3
             ((Node) r).AppendTag("td");
         }
 
         Row r2 = datagrid.Rows[i]; // to avoid indexing
-        string[] ss = new string[4];
+        string[] values = new string[4];
         // A process whose data cannot be read is skipped without advancing i, so the next process
         // reuses its row.
         try
         {
-          ss[0] = p.Id.ToString();
-          ss[1] = p.ProcessName;
+          values[0] = p.Id.ToString();
+          values[1] = p.ProcessName;
           // under unix this is not valid
           try
           {
-            ss[2] = p.TotalProcessorTime.TotalSeconds.ToString();
+            values[2] = p.TotalProcessorTime.TotalSeconds.ToString();
           }
           catch
           {
             // Shown when the processor time cannot be read.
-            ss[2] = "****";
+            values[2] = "****";
           }
-          ss[3] = p.VirtualMemorySize64.ToString();
-          for (int h1 = 0; h1 < 4; h1++)
-            ((Element) r2.Cells[h1]).Text = ss[h1];
+          values[3] = p.VirtualMemorySize64.ToString();
+          for (int col = 0; col < 4; col++)
+            ((Element) r2.Cells[col]).Text = values[col];
           // After the loop i is one past the last filled row. The while below removes every row
           // from there on. With n = 10 and i = 8, it removes rows 8 and 9.
           i++;
