@@ -36,7 +36,7 @@ namespace WebService
       // Row 0 is the header, so process rows start at i = 1.
       int n = datagrid.Rows.Length;
       int i = 1;
-      Row r = ((Node) datagrid).LastChild.ChangeType<Row>();
+      Row r = datagrid.LastChild.ChangeType<Row>();
       foreach (System.Diagnostics.Process p in
         System.Diagnostics.Process.GetProcesses())
       {
@@ -44,10 +44,10 @@ namespace WebService
         if (n <= i)
         {
           datagrid.AppendTag("tr");
-          r = ((Node) datagrid).LastChild.ChangeType<Row>();
+          r = datagrid.LastChild.ChangeType<Row>();
           n += 1;
           for (int col = 0; col < 4; col++) // columns x0..3
-            ((Node) r).AppendTag("td");
+            r.AppendTag("td");
         }
 
         Row r2 = datagrid.Rows[i]; // to avoid indexing
@@ -70,7 +70,7 @@ namespace WebService
           }
           values[3] = p.VirtualMemorySize64.ToString();
           for (int col = 0; col < 4; col++)
-            ((Element) r2.Cells[col]).Text = values[col];
+            r2.Cells[col].Text = values[col];
           // After the loop i is one past the last filled row. The while below removes every row
           // from there on. With n = 10 and i = 8, it removes rows 8 and 9.
           i++;
@@ -82,7 +82,7 @@ namespace WebService
       }
       // Clean up the table
       while (n > i++)
-        ((Node) datagrid).RemoveChild(((Node) datagrid).LastChild);
+        datagrid.RemoveChild(datagrid.LastChild);
     }
   }
 }

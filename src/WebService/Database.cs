@@ -64,7 +64,7 @@ namespace WebService
         // Appends page - 1 = 11 body rows of 4 cells each. Row 0 is taken as the header row
         // already in the page.
         datagrid.AppendTag("tr");
-        Row nf=((Node) datagrid).LastChild.ChangeType<Row>();
+        Row nf=datagrid.LastChild.ChangeType<Row>();
         for(int k=0;k<4;k++) 
           nf.AppendTag("td");
       }
@@ -96,7 +96,7 @@ namespace WebService
 	
       //init Names 	x0 = 1 	x1=2 	x2=3 	x3=4
       for(int k=0;k<4;k++) 
-        ((Element) datagrid.Rows[0].Cells[k]).Text=
+        datagrid.Rows[0].Cells[k].Text=
           table.Columns[k].ColumnName;
 		
       // fill the 2 datagrids
@@ -106,9 +106,9 @@ namespace WebService
         for(int j=0;j<4;j++) // field names
         {
           if (table.Rows[rp+k][j] is DBNull)
-            ((Element) datagrid.Rows[k].Cells[j]).Text=""; 
+            datagrid.Rows[k].Cells[j].Text=""; 
           else
-            ((Element) datagrid.Rows[k].Cells[j]).Text=
+            datagrid.Rows[k].Cells[j].Text=
               table.Rows[rp+k][j].ToString();
         }
       }

@@ -33,7 +33,7 @@ namespace WebService
       InputText input=CreateElement<InputText>();
       InputForm form=GetElementsById<InputForm> ("form1");
       Collection<Option> options=GetElementsByTagName<Option> ("option");
-      string text=((Element) options[2]).Text;
+      string text=options[2].Text;
       text=options.Length.ToString();
       form.AppendChild(input);
       // tbl must hold at least 5 rows of 5 cells for the fill below, or the indexing fails.
@@ -44,7 +44,7 @@ namespace WebService
 			// input element to table and show
       for(int i=0;i<5;i++) 
         for(int j=0;j<5;j++) 
-          ((Element) tbl.Rows[i].Cells[j]).Text= 
+          tbl.Rows[i].Cells[j].Text= 
             "Row: "+i+" Col: "+j;					
     }
 
@@ -56,7 +56,7 @@ namespace WebService
       // Col: 0".
       for(int i=0;i<5;i++) 
         for(int j=0;j<5;j++) 
-          ((Element) tbl.Rows[i].Cells[j]).Text=
+          tbl.Rows[i].Cells[j].Text=
             "Row: "+(i+shift)+" Col: "+j;					
     }
   }
