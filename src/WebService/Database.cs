@@ -54,8 +54,7 @@ namespace WebService
         string db=item.Attribute["datafield"];
         DataColumn dc =table.Columns[db];
         if (dc!=null)					
-          DataInput[table.Columns.IndexOf(
-            table.Columns[db])]=item;
+          DataInput[table.Columns.IndexOf(dc)]=item;
       }
 
       // builds the rows and columns for the datagrid
