@@ -45,7 +45,7 @@ namespace WebService
       this.Port.Name = "Port";
       this.Port.Size = new System.Drawing.Size(120, 20);
       this.Port.TabIndex = 2;
-      this.Port.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
+      this.Port.ValueChanged += new System.EventHandler(this.Port_ValueChanged);
       // 
       // Url
       // 

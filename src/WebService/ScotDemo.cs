@@ -17,7 +17,7 @@ namespace WebService
       Port.Value= (int) (new Random().NextDouble()*999+5000);
     }
 		
-		void numericUpDown1_ValueChanged(object sender, EventArgs e)
+		void Port_ValueChanged(object sender, EventArgs e)
 		{
       Url.Text = "http://localhost:" + Port.Value.ToString();
 		}
